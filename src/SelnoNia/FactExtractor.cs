@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Security;
+
+
+namespace SelnoNia
+{
+    public static class FactExtractor
+    {
+        /// <summary>
+        /// Sends the text, URL-escaped, to the analysis service in a single blocking request and
+        /// returns the raw response body.
+        /// </summary>
+        public static string Extract(string text)
+        {
+                     
+            WebClient client = new WebClient();
+
+            string TestFactExtraction = client.DownloadString("http://dev.factservice.example/analyze.ashx?format=li&text=" + System.Uri.EscapeDataString(text));
+
+
+                return TestFactExtraction;
+
+        }
+               
+        /// <summary>
+        /// Shared static state for the whole process.
+        /// </summary>
+        public static Dictionary<string, string> forcedincludes = new Dictionary<string, string>();
+        public static List<string> forcedincludesNoDesc = new List<string>();
+
+    }
+}
