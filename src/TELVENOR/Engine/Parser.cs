@@ -555,11 +555,12 @@ namespace TELVENOR.Engine
                                 resp = req.GetResponse();
 
                                 string Url = resp.ResponseUri.ToString();
+                                resp.Close();
 
 
                                 // Records the anchor's text, a line break, then the resolved
-                                // address.
-                                sb.Append(match.Value.Split('>')[1].Split('<')[0] + "\r\n" + Url);
+                                // address and a line break.
+                                sb.Append(match.Value.Split('>')[1].Split('<')[0] + "\r\n" + Url + "\r\n");
                                 uurls.Add(url);
                             }
                         }
@@ -571,7 +572,7 @@ namespace TELVENOR.Engine
                     if (tblFields.Select("field='Source'").Count() > 0)
                         tblFields.Select("field='Source'")[0]["Value"] = sb.ToString();
                     else
-                        tblFields.Rows.Add("Source", "", sb.ToString());
+                        tblFields.Rows.Add("Source", sb.ToString(), "");
 
                     break;
                 default:
