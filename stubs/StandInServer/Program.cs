@@ -4,7 +4,6 @@
 // The callers keep their addresses and reach it as their HTTP proxy:
 //   mono StandInServer.exe 8080   then   http_proxy=http://127.0.0.1:8080
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -19,6 +18,9 @@ namespace StandInServer
 {
     public static class Program
     {
+        static readonly JObject Listings = JObject.Parse(File.ReadAllText(
+            Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "listings.json")));
+
         static void Main(string[] args)
         {
             Start(int.Parse(args[0]));
@@ -87,24 +89,16 @@ namespace StandInServer
         /// </summary>
         static string Amenities(string query)
         {
-            var sb = new StringBuilder("{\"payload\":{\"amenityGroups\":[");
             Match m = Regex.Match(Uri.UnescapeDataString(Uri.UnescapeDataString(query)), "listing/([^/&]+)/amenities");
-            var listings = JObject.Parse(File.ReadAllText(
-                Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "listings.json")));
-            var groups = m.Success ? listings[m.Groups[1].Value.Trim('"', ' ')] as JObject : null;
-            if (groups != null)
+            var groups = m.Success ? Listings[m.Groups[1].Value.Trim('"', ' ')] as JObject : null;
+            var answers = groups == null ? Enumerable.Empty<string>() : groups.Properties().Select(group =>
             {
-                var answers = new List<string>();
-                foreach (JProperty group in groups.Properties())
-                {
-                    var rows = group.Value.Select((row, i) => "[" + (i + 1) + "," + JsonConvert.ToString((string)row["name"]) + ", "
-                        + row["values"].Count() + "," + row["key"].ToString(Formatting.None) + ","
-                        + row["values"].ToString(Formatting.None) + "]");
-                    answers.Add("{\"__atts\":[" + JsonConvert.ToString(group.Name) + ",[" + string.Join(",", rows) + "]]}");
-                }
-                sb.Append(string.Join(",", answers));
-            }
-            return sb.Append("]}}").ToString();
+                var rows = group.Value.Select((row, i) => "[" + (i + 1) + "," + JsonConvert.ToString((string)row["name"]) + ", "
+                    + row["values"].Count() + "," + row["key"].ToString(Formatting.None) + ","
+                    + row["values"].ToString(Formatting.None) + "]");
+                return "{\"__atts\":[" + JsonConvert.ToString(group.Name) + ",[" + string.Join(",", rows) + "]]}";
+            });
+            return "{\"payload\":{\"amenityGroups\":[" + string.Join(",", answers) + "]}}";
         }
     }
 }
