@@ -36,7 +36,13 @@ static class Program
                 Console.WriteLine(new GoogleResult(args[2], args[3], args[4], args[5], args[1]).ToLongString());
                 break;
             case "redfin":
-                foreach (DataRow row in RedfinParser.Get(File.ReadAllText(args[1])).Rows)
+                DataTable table = RedfinParser.Get(File.ReadAllText(args[1]));
+                if (table == null)
+                {
+                    Console.WriteLine("No fields in " + args[1]);
+                    return;
+                }
+                foreach (DataRow row in table.Rows)
                     Console.WriteLine(row["field"] + ": " + row["value"]);
                 break;
             case "facts":
