@@ -46,16 +46,16 @@ public class ServiceTests : IClassFixture<StandInServerFixture>
 var u = '/home/55501/pingback';
 init({rootNodeId:""root"", jsonModelData:{""__att_names"":[[""price"",""beds"",""address""],[""street"",""city""]],
  ""__types"":[""redfin.Home"",""redfin.Address""],
- ""__root"":{""status"":""Active"",""__t_idx"":0,""__atts"":[250000,3,{""__t_idx"":1,""__atts"":[""Oak St"",""Austin""]}]}},
- jsonAccessLevelData:{""__att_names"":[[""level""]],""__types"":[""redfin.search.data.AccessLevelWrapper""],
- ""__root"":{""status"":""Hidden"",""viewer"":""public"",""__t_idx"":0,""__atts"":[2]}}});dojo.getObject(""x"");</script></html>";
+ ""__root"":{""status"":""Active"",""photos"":[""a.jpg"",""b.jpg""],""__t_idx"":0,""__atts"":[250000,3,{""__t_idx"":1,""__atts"":[""Oak St"",""Austin""]}]}},
+ jsonAccessLevelData:{""__att_names"":[[""level""],[""region""]],""__types"":[""redfin.search.data.AccessLevelWrapper"",""redfin.search.data.MarketAccessLevel""],
+ ""__root"":{""status"":""Hidden"",""viewer"":""public"",""market"":{""__t_idx"":1,""__atts"":[5]},""__t_idx"":0,""__atts"":[2]}}});dojo.getObject(""x"");</script></html>";
 
         DataTable t = RedfinParser.Get(html);
 
         Assert.Equal("fields", t.TableName);
         Assert.Equal(new[] {
                 "jsonpost.Heating=\"Forced Air\",\"Gas\"", "jsonpost.Heating & Cooling(2)=\"Central Air\"", "jsonpost.Garage Spaces=\"2\"",
-                "BasicDetail.status=Active", "BasicDetail.viewer=public",
+                "BasicDetail.status=Active", "BasicDetail.viewer=public", ".photos.1=a.jpg", ".photos.2=b.jpg",
                 ".[redfin.Home].price=250000", ".[redfin.Home].beds=3",
                 ".address.[redfin.Address].street=Oak St", ".address.[redfin.Address].city=Austin" },
             t.Rows.Cast<DataRow>().Select(r => r["field"] + "=" + r["value"]).ToArray());

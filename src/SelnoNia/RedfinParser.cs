@@ -14,8 +14,8 @@ namespace SelnoNia
         
         /// <summary>
         /// Flattens a JSON node into res, keyed by its dotted path. Array items are numbered from
-        /// 1. Any node that is neither a JObject nor a JProperty is cast to JArray, so a bare
-        /// JValue throws InvalidCastException.
+        /// 1; a plain value item is filed under the array's path with its number as the name. Any
+        /// node that is neither a JObject nor a JProperty is cast to JArray.
         /// </summary>
         static void Dig(string pref,object oroot, JArray janames, JArray jatypes,ref Dictionary<string, Dictionary<string, string>> res )
         {
@@ -33,7 +33,10 @@ namespace SelnoNia
                 int i = 0;
                 foreach (var x in (JArray)oroot)
                 {
-                    Dig(pref + "." + (++i), x, janames, jatypes, ref res);
+                    if (x is JValue)
+                        AddRes(pref, (++i).ToString(), x.ToString(), ref res);
+                    else
+                        Dig(pref + "." + (++i), x, janames, jatypes, ref res);
                 }
                 return;
             }
@@ -62,7 +65,7 @@ namespace SelnoNia
                         }
                         else
                         {
-                            Dig(pref + "." +((  JProperty)x).Name, x,janames,jatypes, ref res);
+                            Dig(pref + "." +((  JProperty)x).Name, ((JProperty)x).Value,janames,jatypes, ref res);
                         }
                     }
                 }
@@ -123,7 +126,9 @@ namespace SelnoNia
             if (Regex.IsMatch(html, @"(\d+)/pingback"))
                 pingback = Regex.Match(html, @"(\d+)/pingback").Groups[1].Captures[0].Value;
 
-            var s = new WebClient().DownloadString(
+            string s;
+            using (var client = new WebClient())
+                s = client.DownloadString(
                 @"http://www.redfin.com/stingray/do/multiget?url=%2Fstingray%2Fdataloader%2Fgooglemapskey&url=%2Fstingray%2Fdataloader%2Fproperty%2F" +
                 pingback + @"%2Fparcelbounds&url=%2Fstingray%2Fdo%2Fmulticontroller%3Fp%3D%252Fstingray%252Fdataloader%252F%26u%3Dlisting%252F" +
                 listingId + @"%252Famenities%26u%3Dlisting%252F" + listingId + @"%252Fselected-amenities%26u%3Dlisting%252F" + listingId +
