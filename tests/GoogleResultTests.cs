@@ -27,6 +27,9 @@ public class GoogleResultTests
     // Without a number in the title, the state comes from the cite, the street number and address from the URL.
     [InlineData("research", "http://www.example.com/homes/123-Oak-Street-Austin-tx-78701/mls-5678901", "Great home for sale",
         "example.com/TX/homes", "A quiet street.", "5678901", "TX", "123", "123 Oak Street Austin tx")]
+    // A state code inside an upper-case word is not taken for the state.
+    [InlineData("pager", "http://www.example.com/homes/5", "123 OAK ST, HOMESTEAD, FL 33030", "www.example.com/homes/5",
+        "MLS ID: 5678901", "5678901", "FL", "123", "123 OAK ST, HOMESTEAD")]
     public void HandlerParsesListingAndKey(string handler, string href, string title, string cite, string snip,
         string mls, string state, string number, string address)
     {
@@ -87,9 +90,9 @@ public class GoogleResultTests
         var r = new GoogleResult("http://www.realtor.com/p/1", "123 Oak St, Austin, TX 78701", "www.realtor.com/p/1",
             "Beds: 3 Size: 1,500 Built: 1999", "realtor");
 
-        Assert.Equal(" 3", r.Beds);
-        Assert.Equal(" 1,500", r.SqFt);
-        Assert.Equal(" 1999", r.Built);
+        Assert.Equal("3", r.Beds);
+        Assert.Equal("1,500", r.SqFt);
+        Assert.Equal("1999", r.Built);
         Assert.Null(r.Size);
     }
 
@@ -106,7 +109,9 @@ public class GoogleResultTests
         Assert.Equal(KeyOf("TX", "M12345", "123"), r.Key);
 
         Assert.Null(new GoogleResult("http://www.realtor.com/homes/123-Oak-St").Key);
-        Assert.Null(new GoogleResult("not a url").Domain);
+        var bare = new GoogleResult("not a url");
+        Assert.Equal(", mls: , state: , address num: , \r\naddress: ", bare.ToString());
+        Assert.Equal("not a url", bare.GetDataTable("entry").Rows[5]["value"]);
     }
 
     [Fact]
@@ -123,7 +128,7 @@ public class GoogleResultTests
 
         DataTable t = r.GetDataTable("entry");
         Assert.Equal("entry", t.TableName);
-        Assert.Equal(new[] { "key", "mls", "tstate", "address num", "address", "href", "snippet" },
+        Assert.Equal(new[] { "key", "mls", "state", "address num", "address", "href", "snippet" },
             new[] { 0, 1, 2, 3, 4, 5, 6 }.Select(i => (string)t.Rows[i]["key"]).ToArray());
         Assert.Equal("TX", t.Rows[2]["value"]);
         Assert.Equal("MLS ID: 5678901\r\nPool", t.Rows[6]["value"]);
