@@ -11,15 +11,14 @@ namespace SelnoNia.Util
         static public List<string> MRISStates=new List<string>{"MD","VA","WA","DC","PA","DE","WV"};
         static public string MRIS_DS_ID = "677";
         /// <summary>
-        /// Sums the int hash codes of the whole string and of its first half, so the result stays
-        /// near the int range and never overflows a long. A null input throws, and an empty string
-        /// hashes without error.
+        /// Sums the int hash codes of the whole string and of its two halves in long arithmetic, so
+        /// the sum never wraps. A null input throws, and an empty string hashes without error.
         /// </summary>
         static public long GetHashCodeInt64(string input)
         {
             var p1 = input.Substring(0, input.Length / 2);
             var p2=input.Substring(input.Length / 2);
-            long innerHashCode = input.GetHashCode()+p1.GetHashCode()+p1.GetHashCode();
+            long innerHashCode = (long)input.GetHashCode()+p1.GetHashCode()+p2.GetHashCode();
             return innerHashCode;
         }
     }
