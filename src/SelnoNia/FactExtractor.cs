@@ -15,12 +15,13 @@ namespace SelnoNia
         public static string Extract(string text)
         {
                      
-            WebClient client = new WebClient();
-
-            string TestFactExtraction = client.DownloadString("http://dev.factservice.example/analyze.ashx?format=li&text=" + System.Uri.EscapeDataString(text));
+            using (WebClient client = new WebClient())
+            {
+                string TestFactExtraction = client.DownloadString("http://dev.factservice.example/analyze.ashx?format=li&text=" + System.Uri.EscapeDataString(text));
 
 
                 return TestFactExtraction;
+            }
 
         }
                
