@@ -17,10 +17,7 @@ namespace SelnoNia
                      
             using (WebClient client = new WebClient())
             {
-                string TestFactExtraction = client.DownloadString("http://dev.factservice.example/analyze.ashx?format=li&text=" + System.Uri.EscapeDataString(text));
-
-
-                return TestFactExtraction;
+                return client.DownloadString("http://dev.factservice.example/analyze.ashx?format=li&text=" + Uri.EscapeDataString(text));
             }
 
         }

@@ -86,7 +86,7 @@ namespace SelnoNia
                     {
                         var type = jatypes[typeidx].ToString();
                         var name = janames[typeidx][i].ToString();
-                        var val = (atts[i]) .ToString();
+                        var val = atts[i].ToString();
                         AddRes(  pref+".[" + type+"]", name, val,ref res);
                     }
                     else
@@ -112,7 +112,7 @@ namespace SelnoNia
         {
             if (string.IsNullOrEmpty(html))
                 return null;
-            string pingback = "";
+            string propertyId = "";
             string listingId = "";
 
 
@@ -124,15 +124,15 @@ namespace SelnoNia
                 listingId = Regex.Match(html, "primarySaleListingId\"?:([^,]+)").Groups[1].Captures[0].Value;
 
             if (Regex.IsMatch(html, @"(\d+)/pingback"))
-                pingback = Regex.Match(html, @"(\d+)/pingback").Groups[1].Captures[0].Value;
+                propertyId = Regex.Match(html, @"(\d+)/pingback").Groups[1].Captures[0].Value;
 
             string s;
             using (var client = new WebClient())
                 s = client.DownloadString(
                 @"http://www.redfin.com/stingray/do/multiget?url=%2Fstingray%2Fdataloader%2Fgooglemapskey&url=%2Fstingray%2Fdataloader%2Fproperty%2F" +
-                pingback + @"%2Fparcelbounds&url=%2Fstingray%2Fdo%2Fmulticontroller%3Fp%3D%252Fstingray%252Fdataloader%252F%26u%3Dlisting%252F" +
+                propertyId + @"%2Fparcelbounds&url=%2Fstingray%2Fdo%2Fmulticontroller%3Fp%3D%252Fstingray%252Fdataloader%252F%26u%3Dlisting%252F" +
                 listingId + @"%252Famenities%26u%3Dlisting%252F" + listingId + @"%252Fselected-amenities%26u%3Dlisting%252F" + listingId +
-                @"%252Fremarks-amenity%26u%3Dproperty%252F" + pingback + @"%252Freferrer%252Funknown"
+                @"%252Fremarks-amenity%26u%3Dproperty%252F" + propertyId + @"%252Freferrer%252Funknown"
                 );
 
 
@@ -185,9 +185,8 @@ namespace SelnoNia
 
             var jaccesslevm = (JObject)jo["jsonAccessLevelData"];
             var jmodel = (JObject)jo["jsonModelData"];
-            var h = new Dictionary<int, List<string>>();
-            var jatypes = (JArray)jmodel["__att_names"];
-            var jtypes = (JArray)jmodel["__types"];
+            var janames = (JArray)jmodel["__att_names"];
+            var jatypes = (JArray)jmodel["__types"];
             var jroot = (JObject)jmodel["__root"];
 
 
@@ -195,18 +194,15 @@ namespace SelnoNia
             // Argument order matters: __att_names are the per-type field names and __types are the
             // type names. Both models write into one dictionary, so the first model's values win
             // on clashes.
-            Dig("", jroot, jatypes, jtypes,ref dict);
-            jatypes = (JArray)jaccesslevm["__att_names"];
-            jtypes = (JArray)jaccesslevm["__types"];
+            Dig("", jroot, janames, jatypes,ref dict);
+            janames = (JArray)jaccesslevm["__att_names"];
+            jatypes = (JArray)jaccesslevm["__types"];
             jroot = (JObject)jaccesslevm["__root"];
 
 
 
-            Dig("", jroot, jatypes, jtypes,ref dict);
+            Dig("", jroot, janames, jatypes,ref dict);
 
-            int cnt = 0;
-
-            StringBuilder sb = new StringBuilder();
 
             var resulttable = new DataTable ("fields");
             resulttable.Columns.Add("field");
@@ -214,7 +210,6 @@ namespace SelnoNia
 
             foreach(var v in dict )
             {
-                cnt++;
                 // The root object was flattened under the empty prefix.
                 var n = (string.IsNullOrEmpty( v.Key))?"BasicDetail" :v.Key;
                 // These access-level wrapper groups are left out of the table.
@@ -227,7 +222,6 @@ namespace SelnoNia
                 {
                     var name= n + "."+ v2.Key;
                     if (name.Contains("__root\":[{\"__atts\""))continue;
-                    sb.Append(name + ":\t\t\t" + v2.Value.Replace("\r\n", "<br/>") + "\r\n");
                     resulttable.Rows.Add(name, v2.Value);
                 }
             }

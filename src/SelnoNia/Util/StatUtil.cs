@@ -18,8 +18,7 @@ namespace SelnoNia.Util
         {
             var p1 = input.Substring(0, input.Length / 2);
             var p2=input.Substring(input.Length / 2);
-            long innerHashCode = (long)input.GetHashCode()+p1.GetHashCode()+p2.GetHashCode();
-            return innerHashCode;
+            return (long)input.GetHashCode()+p1.GetHashCode()+p2.GetHashCode();
         }
     }
     

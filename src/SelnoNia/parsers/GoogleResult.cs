@@ -1137,7 +1137,7 @@ public void ExtractValuesResearch(string href,string title,string cite,string sn
         {
             get
             {
-                return SelnoNia.Util.StatUtil.GetHashCodeInt64(Href);
+                return StatUtil.GetHashCodeInt64(Href);
             }
         }
 
