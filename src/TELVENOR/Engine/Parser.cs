@@ -39,7 +39,7 @@ namespace TELVENOR.Engine
         {
             DateTime dt = DateTime.Now;
             DataTable tblnodes = null;
-            HtmlAgilityPack.HtmlDocument doc = new HtmlDocument();
+            HtmlDocument doc = new HtmlDocument();
 
             Console.WriteLine("new "+DateTime.Now.Subtract(dt).TotalMilliseconds);
             dt = DateTime.Now;
@@ -137,8 +137,6 @@ namespace TELVENOR.Engine
         private DataTable GetImages(string DocumentText, string domain, HtmlDocument doc)
         {
 
-            DataTable t = new DataTable("images");
-
             StringBuilder s = new StringBuilder();
 
             List<string> exts = new List<string>();
@@ -178,7 +176,7 @@ namespace TELVENOR.Engine
 
             string pattern = @"[""|']?(?:([^:/?#\s""]+):)?(?://([^/?#\s""]*))?([^?#\s""]*\.(?:jpg|gif|png|bmp))(?:\?([^#]*))?(?:#(.*))?";
 
-            t = new DataTable("images");
+            DataTable t = new DataTable("images");
             t.Columns.Add("Field");
             t.Columns.Add("Value");
 
@@ -232,7 +230,7 @@ namespace TELVENOR.Engine
         public DataTable GetJsonTrees(string DocumentText, out DataTable tblnodes, string domain, HtmlDocument doc)
         {
 
-            HtmlNodeCollection pageLinks = doc.DocumentNode.SelectNodes("//script");
+            HtmlNodeCollection scriptNodes = doc.DocumentNode.SelectNodes("//script");
             // Alternatives map to groups: group 1 is an object before ';', groups 2–3 are an
             // object inside a call, group 4 is an array after '=', and group 5 is the byKey
             // argument.
@@ -247,12 +245,12 @@ namespace TELVENOR.Engine
             tblnodes = new DataTable();
             tblnodes.Columns.Add("nodes");
 
-            if (pageLinks != null)
+            if (scriptNodes != null)
             {
-                foreach (HtmlNode IT in pageLinks)
+                foreach (HtmlNode scriptNode in scriptNodes)
                 {
 
-                    MatchCollection matches = Regex.Matches(IT.OuterHtml, pattern);
+                    MatchCollection matches = Regex.Matches(scriptNode.OuterHtml, pattern);
                     if (matches != null)
                     {
                         foreach (Match match in matches)
@@ -304,7 +302,7 @@ namespace TELVENOR.Engine
         /// </summary>
         public DataTable GetJavascriptFields(string DocumentText, string domain, HtmlDocument doc)
         {
-            HtmlNodeCollection pageLinks = doc.DocumentNode.SelectNodes("//script");
+            HtmlNodeCollection scriptNodes = doc.DocumentNode.SelectNodes("//script");
             // The value may not contain quotes or ';', so string values holding them are cut off
             // or not matched at all.
             string pattern = @"\b([^\s]{1,25})\b\s{0,3}=\s{0,3}[\b""']?([^""';]{1,512})\b[""']?\s{0,3};";
@@ -314,11 +312,11 @@ namespace TELVENOR.Engine
             t.Columns.Add("Value");
 
             
-            if (pageLinks != null)
+            if (scriptNodes != null)
             {
-                foreach (HtmlNode IT in pageLinks)
+                foreach (HtmlNode scriptNode in scriptNodes)
                 {
-                    MatchCollection matches = Regex.Matches(IT.OuterHtml, pattern);
+                    MatchCollection matches = Regex.Matches(scriptNode.OuterHtml, pattern);
 
                     foreach (Match match in matches)
                     {                       
@@ -336,7 +334,7 @@ namespace TELVENOR.Engine
         /// </summary>
         public DataTable GetFormFields(string DocumentText, string domain, HtmlDocument doc)
         {
-            HtmlNodeCollection pageLinks = doc.DocumentNode.SelectNodes("//input");
+            HtmlNodeCollection inputNodes = doc.DocumentNode.SelectNodes("//input");
             
             
 
@@ -345,17 +343,17 @@ namespace TELVENOR.Engine
             t.Columns.Add("Value");
            
 
-            if (pageLinks != null)
+            if (inputNodes != null)
             {
-                foreach (HtmlNode IT in pageLinks)
+                foreach (HtmlNode inputNode in inputNodes)
                 {
-                    if (IT.Id != "")
+                    if (inputNode.Id != "")
                     {
 
-                        string val = IT.GetAttributeValue("value", "-");
-                        string type = IT.GetAttributeValue("type", "-");
-                        string classval = IT.GetAttributeValue("class", "-");
-                        t.Rows.Add(IT.Name + "_" + IT.Id + "_" + type + "_" + classval, val);
+                        string val = inputNode.GetAttributeValue("value", "-");
+                        string type = inputNode.GetAttributeValue("type", "-");
+                        string classval = inputNode.GetAttributeValue("class", "-");
+                        t.Rows.Add(inputNode.Name + "_" + inputNode.Id + "_" + type + "_" + classval, val);
                     }
                 }
             }
@@ -366,11 +364,7 @@ namespace TELVENOR.Engine
 
         public DataTable GetHorizontalTables(string DocumentText, string domain, HtmlDocument doc)
         {
-            DataTable t = TableParser.GetTablesValuesFromHTMLDocHorizontal(doc);
-
-
-
-            return t;
+            return TableParser.GetTablesValuesFromHTMLDocHorizontal(doc);
 
         }
 
@@ -406,27 +400,27 @@ namespace TELVENOR.Engine
 
 
 
-                    if (((Newtonsoft.Json.Linq.JProperty)a).Value is Newtonsoft.Json.Linq.JValue)
+                    if (((JProperty)a).Value is JValue)
                     {
                         
 
-                        path = path+"."+ ((Newtonsoft.Json.Linq.JProperty)a).Name;
+                        path = path+"."+ ((JProperty)a).Name;
 
                         tn.Tag = path;
                         tn.ToolTipText = "Path:"+path;
-                        tn.Text = ((Newtonsoft.Json.Linq.JProperty)a).Name + " :" + ((Newtonsoft.Json.Linq.JProperty)a).Value;
+                        tn.Text = ((JProperty)a).Name + " :" + ((JProperty)a).Value;
 
-                        tbl.Rows.Add(path, ((Newtonsoft.Json.Linq.JProperty)a).Value);
+                        tbl.Rows.Add(path, ((JProperty)a).Value);
 
                         return tn;
                     }
                     else
                     {
-                        tn.Nodes.Add(newNode(((Newtonsoft.Json.Linq.JProperty)a).Name, ((Newtonsoft.Json.Linq.JProperty)a).Value, path, tbl));
+                        tn.Nodes.Add(newNode(((JProperty)a).Name, ((JProperty)a).Value, path, tbl));
                         return tn;
                     }
                 case "JArray":
-                    foreach (Newtonsoft.Json.Linq.JToken o in (Newtonsoft.Json.Linq.JToken)a)
+                    foreach (JToken o in (JToken)a)
                     {
                         // Value<Object>() on a child token passes the child itself on to the next
                         // level.
@@ -438,11 +432,11 @@ namespace TELVENOR.Engine
                     tn.Text = a.ToString();
                     return tn;
                 case "JValue":
-                    tn.Text = ((Newtonsoft.Json.Linq.JValue)a).Value + "";
+                    tn.Text = ((JValue)a).Value + "";
                     return tn;
                 case "JObject":
                     tn.Tag = "{";
-                    foreach (Newtonsoft.Json.Linq.JToken o in (Newtonsoft.Json.Linq.JToken)a)
+                    foreach (JToken o in (JToken)a)
                     {
                         tn.Nodes.Add(newNode("{}", o.Value<Object>(),path,tbl));
 
@@ -472,15 +466,14 @@ namespace TELVENOR.Engine
             Match m = Regex.Match(v, pattern);
             if (m.Groups[1].Captures.Count > 0)
             {
-                DateTime n = DateTime.Now;
-                DateTime posts = n.AddDays(-1 * int.Parse(m.Groups[1].Captures[0].Value));
+                DateTime posts = DateTime.Now.AddDays(-1 * int.Parse(m.Groups[1].Captures[0].Value));
                 return posts.ToString("yyyy-MM-dd HH:mm:ss");
             }
 
             Cliver.DateTimeRoutines.ParsedDateTime parsedDateTime;
             if (Cliver.DateTimeRoutines.TryParseDate(v, Cliver.DateTimeRoutines.DateTimeFormat.USA_DATE, out parsedDateTime))
             {         
-                return (parsedDateTime.DateTime.ToString("yyyy-MM-dd HH:mm:ss"));
+                return parsedDateTime.DateTime.ToString("yyyy-MM-dd HH:mm:ss");
             }
             return v;
         }
@@ -515,8 +508,8 @@ namespace TELVENOR.Engine
 
         private void PostProcessDoc(DataTable tblFields, string DocumentText, string domain)
         {
-            string strratedomain = domain.ToLower().Replace("www.", "").Replace(".com", "");
-            switch (strratedomain)
+            string site = domain.ToLower().Replace("www.", "").Replace(".com", "");
+            switch (site)
             {
                 case "trulia":
                     string pattern = "<a [^<]+(?=transfer.php)[^<]+</a>";
@@ -554,13 +547,13 @@ namespace TELVENOR.Engine
                                 req = System.Net.WebRequest.Create(url);
                                 resp = req.GetResponse();
 
-                                string Url = resp.ResponseUri.ToString();
+                                string resolvedUrl = resp.ResponseUri.ToString();
                                 resp.Close();
 
 
                                 // Records the anchor's text, a line break, then the resolved
                                 // address and a line break.
-                                sb.Append(match.Value.Split('>')[1].Split('<')[0] + "\r\n" + Url + "\r\n");
+                                sb.Append(match.Value.Split('>')[1].Split('<')[0] + "\r\n" + resolvedUrl + "\r\n");
                                 uurls.Add(url);
                             }
                         }
@@ -586,11 +579,11 @@ namespace TELVENOR.Engine
         /// The table is "Fields_&lt;pagegroup&gt;", or "Fields" for "Items Page". Row order decides
         /// ties.
         /// </summary>
-        public static DataTable GetFieldsForURL(string url, DataSet dspoject)
+        public static DataTable GetFieldsForURL(string url, DataSet dsproject)
         {
             DataTable dtFieldsForURL = null;
 
-            DataTable dtpgmatch = dspoject.Tables["FieldsMatch"];
+            DataTable dtpgmatch = dsproject.Tables["FieldsMatch"];
             foreach (DataRow dr in dtpgmatch.Rows)
             {
                 string pgname = dr["pagegroup"].ToString();
@@ -598,7 +591,7 @@ namespace TELVENOR.Engine
                 if (Regex.IsMatch(url, regexp))
                 {
 
-                    foreach (DataTable dt in dspoject.Tables)
+                    foreach (DataTable dt in dsproject.Tables)
                     {
                         if (dt.TableName == "Fields_" + pgname
                             || (dt.TableName == "Fields" && pgname=="Items Page"))
@@ -616,10 +609,10 @@ namespace TELVENOR.Engine
             return dtFieldsForURL;
         }
         /// <summary>
-        /// Same lookup as GetFieldsForURL across projects in list order. On success dspoject is set
+        /// Same lookup as GetFieldsForURL across projects in list order. On success dsproject is set
         /// to the owning DataSet; otherwise it is left unchanged.
         /// </summary>
-        public static DataTable GetProjectForURL(string url,List<DataSet> Projects, ref DataSet dspoject)
+        public static DataTable GetProjectForURL(string url,List<DataSet> Projects, ref DataSet dsproject)
         {
             DataTable dtFieldsForURL = null;
 
@@ -638,7 +631,7 @@ namespace TELVENOR.Engine
                             if (dt.TableName == "Fields_" + pgname
                                 || (dt.TableName == "Fields" && pgname=="Items Page"))
                             {
-                                dspoject = dssite;
+                                dsproject = dssite;
                                 dtFieldsForURL = dt;
                                 break;
                             }
@@ -663,13 +656,12 @@ namespace TELVENOR.Engine
         /// </summary>
         static string HashString(string s)
         {
-            string hs = Regex.Replace(s.ToLower(), @"[^a-z0-9]", "");
-            return hs;
+            return Regex.Replace(s.ToLower(), @"[^a-z0-9]", "");
         }
         //Resolve Formulas
         public void ResolveKnownFormulas(DataTable tblFields, string DocumentText, string domain)
         {
-            HtmlAgilityPack.HtmlDocument doc = new HtmlDocument();
+            HtmlDocument doc = new HtmlDocument();
             doc.LoadHtml(DocumentText);
 
             // Each field's Formula holds lines of the form "kind: query", applied in order to
@@ -685,15 +677,14 @@ namespace TELVENOR.Engine
 
                 foreach(string f in formula.Split(new string[]{"\r\n"}, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    string formult = f;
                     // The query is the text after the first ": ". The kind is the text before the
                     // first ':'. A line with no ": " yields the whole line, minus its first
                     // character, as the query.
-                    string query = formult.Substring(formult.IndexOf(": ") + 2);
-                    string mpath = formult.Split(':')[0];
+                    string query = f.Substring(f.IndexOf(": ") + 2);
+                    string kind = f.Split(':')[0];
 
 
-                    switch (mpath)
+                    switch (kind)
                     {
                         // A default is used only if every other step leaves Value empty.
                         case "default":
@@ -728,7 +719,7 @@ namespace TELVENOR.Engine
                                 break;
                             foreach (HtmlNode node in result)
                             {
-                                String sNode = (node.InnerText);
+                                String sNode = node.InnerText;
                                 if (node.InnerText == "") sNode = node.InnerHtml;
                                 sNode = sNode.Replace("\r\n\r\n", "\r\n").Replace("\r\n", "<br/>") + "\r\n";
 
@@ -802,7 +793,7 @@ namespace TELVENOR.Engine
 
                             // The query is used as a case-insensitive regex against every
                             // extracted image or URL. An invalid pattern matches nothing.
-                            foreach (DataRow dri in ExtructedFields[mpath].Rows)
+                            foreach (DataRow dri in ExtructedFields[kind].Rows)
                             {
                                 RegexOptions options = RegexOptions.None;
                                 options |= RegexOptions.IgnoreCase;
