@@ -227,14 +227,14 @@ public void ExtractValuesResearch(string href,string title,string cite,string sn
                     // The match includes the surrounding underscores, for example "_ca_" gives
                     // "ca". IgnoreCase lets a lowercase code through, so State is not always upper
                     // case. The case of State flows into the key.
-                    this.State = (Regex.Match(this.Cite, "_" + statespattern + "_", RegexOptions.IgnoreCase).Value).Trim(new Char[] { '_' });
+                    this.State = Regex.Match(this.Cite, "_" + statespattern + "_", RegexOptions.IgnoreCase).Value.Trim(new Char[] { '_' });
                 }
             }
             if (String.IsNullOrEmpty(this.State))
             {
                 // A dashed URL slug such as "-tx-78701" gives "tx" after trimming the dashes.
                 if (Regex.IsMatch(this.Href, "-" + statespattern + "-", RegexOptions.IgnoreCase))
-                    this.State = (Regex.Match(this.Href, "-" + statespattern + "-", RegexOptions.IgnoreCase).Value).Trim(new Char[] { '-' });
+                    this.State = Regex.Match(this.Href, "-" + statespattern + "-", RegexOptions.IgnoreCase).Value.Trim(new Char[] { '-' });
             }
 
             if (String.IsNullOrEmpty(this.State))
@@ -410,13 +410,13 @@ public void ExtractValuesResearch(string href,string title,string cite,string sn
             {
                 if (Regex.IsMatch(this.Cite, "_" + statespattern + "_", RegexOptions.IgnoreCase))
                 {
-                    this.State = (Regex.Match(this.Cite, "_" + statespattern + "_", RegexOptions.IgnoreCase).Value).Trim(new Char[] { '_' });
+                    this.State = Regex.Match(this.Cite, "_" + statespattern + "_", RegexOptions.IgnoreCase).Value.Trim(new Char[] { '_' });
                 }
             }
             if (String.IsNullOrEmpty(this.State))
             {
                 if (Regex.IsMatch(this.Href, "-" + statespattern + "-", RegexOptions.IgnoreCase))
-                    this.State = (Regex.Match(this.Href, "-" + statespattern + "-", RegexOptions.IgnoreCase).Value).Trim(new Char[] { '-' });
+                    this.State = Regex.Match(this.Href, "-" + statespattern + "-", RegexOptions.IgnoreCase).Value.Trim(new Char[] { '-' });
             }
 
             if (String.IsNullOrEmpty(this.State))
@@ -660,13 +660,13 @@ public void ExtractValuesResearch(string href,string title,string cite,string sn
             {
                 if (Regex.IsMatch(this.Cite, "_" + statespattern + "_", RegexOptions.IgnoreCase))
                 {
-                    this.State = (Regex.Match(this.Cite, "_" + statespattern + "_", RegexOptions.IgnoreCase).Value).Trim(new Char[] { '_' });
+                    this.State = Regex.Match(this.Cite, "_" + statespattern + "_", RegexOptions.IgnoreCase).Value.Trim(new Char[] { '_' });
                 }
             }
             if (String.IsNullOrEmpty(this.State))
             {
                 if (Regex.IsMatch(this.Href, "-" + statespattern + "-", RegexOptions.IgnoreCase))
-                    this.State = (Regex.Match(this.Href, "-" + statespattern + "-", RegexOptions.IgnoreCase).Value).Trim(new Char[] { '-' });
+                    this.State = Regex.Match(this.Href, "-" + statespattern + "-", RegexOptions.IgnoreCase).Value.Trim(new Char[] { '-' });
             }
 
             if (String.IsNullOrEmpty(this.State))
@@ -832,13 +832,13 @@ public void ExtractValuesResearch(string href,string title,string cite,string sn
             {
                 if (Regex.IsMatch(this.Cite, "_" + statespattern + "_", RegexOptions.IgnoreCase))
                 {
-                    this.State = (Regex.Match(this.Cite, "_" + statespattern + "_", RegexOptions.IgnoreCase).Value).Trim(new Char[] { '_' });
+                    this.State = Regex.Match(this.Cite, "_" + statespattern + "_", RegexOptions.IgnoreCase).Value.Trim(new Char[] { '_' });
                 }
             }
             if (String.IsNullOrEmpty(this.State))
             {
                 if (Regex.IsMatch(this.Href, "-" + statespattern + "-", RegexOptions.IgnoreCase))
-                    this.State = (Regex.Match(this.Href, "-" + statespattern + "-", RegexOptions.IgnoreCase).Value).Trim(new Char[] { '-' });
+                    this.State = Regex.Match(this.Href, "-" + statespattern + "-", RegexOptions.IgnoreCase).Value.Trim(new Char[] { '-' });
             }
 
             if (String.IsNullOrEmpty(this.State))
@@ -1015,13 +1015,13 @@ public void ExtractValuesResearch(string href,string title,string cite,string sn
             {
                 if (Regex.IsMatch(this.Cite, "_" + statespattern + "_", RegexOptions.IgnoreCase))
                 {
-                    this.State = (Regex.Match(this.Cite, "_" + statespattern + "_", RegexOptions.IgnoreCase).Value).Trim(new Char[] { '_' });
+                    this.State = Regex.Match(this.Cite, "_" + statespattern + "_", RegexOptions.IgnoreCase).Value.Trim(new Char[] { '_' });
                 }
             }
             if (String.IsNullOrEmpty(this.State))
             {
                 if (Regex.IsMatch(this.Href, "-" + statespattern + "-", RegexOptions.IgnoreCase))
-                    this.State = (Regex.Match(this.Href, "-" + statespattern + "-", RegexOptions.IgnoreCase).Value).Trim(new Char[] { '-' });
+                    this.State = Regex.Match(this.Href, "-" + statespattern + "-", RegexOptions.IgnoreCase).Value.Trim(new Char[] { '-' });
             }
 
             if (String.IsNullOrEmpty(this.State))

@@ -80,7 +80,7 @@ namespace TELVENOR.Engine
             catch (Exception exc)
             {
                 // Rows added before the failure are still returned.
-                System.Console.WriteLine(exc.Message);
+                Console.WriteLine(exc.Message);
                 return tbl;
             }
 
