@@ -379,7 +379,7 @@ namespace TELVENOR.Engine
             TreeNode tn = new TreeNode(name);
 
             // Path grows by ".name" at each level. For example, { "a": { "b": 1 } } gives the row
-            // ".JSON.{}.{}.a.{}.b" with value 1, since the property name is appended twice.
+            // ".JSON.{}.a.{}.b" with value 1: each property adds a "{}" level, then its name.
             path = path+ "." + name;
 
 
